@@ -168,7 +168,7 @@ namespace ScreenMenuNet
                 ((Window)PaletteSet).Visible = MenuGroupData.Visible;
                 foreach (ScreenMenuData screenMenu in MenuGroupData.ScreenMenu)
                 {
-                    PaletteSet.Add(screenMenu.Name, new ScreenMenuPage(screenMenu));
+                    PaletteSet.Add(screenMenu.Name, new System.Windows.Forms.Integration.ElementHost() { Child = new ScreenMenuPageWpf(screenMenu) });
                 }
 
                 return true;

@@ -49,4 +49,27 @@ namespace ScreenMenuNet.Annotations
         [CanBeNull]
         public string PageName { get; }
     }
+
+    /// <summary>
+    /// Marks a value that is never null. It matters only to analysis tools that look for it.
+    /// </summary>
+    [AttributeUsage(
+      AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property
+      | AttributeTargets.Delegate | AttributeTargets.Field | AttributeTargets.Event)]
+    public sealed class NotNullAttribute : Attribute { }
+
+    /// <summary>
+    /// Marks a value that may be null. It matters only to analysis tools that look for it.
+    /// </summary>
+    [AttributeUsage(
+      AttributeTargets.Method | AttributeTargets.Parameter | AttributeTargets.Property
+      | AttributeTargets.Delegate | AttributeTargets.Field | AttributeTargets.Event)]
+    public sealed class CanBeNullAttribute : Attribute { }
+
+    /// <summary>
+    /// Marks the method that raises PropertyChanged. It matters only to analysis tools that look
+    /// for it.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Method)]
+    public sealed class NotifyPropertyChangedInvocatorAttribute : Attribute { }
 }
