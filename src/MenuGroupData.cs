@@ -125,6 +125,7 @@ namespace ScreenMenuNet
             try
             {
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter formatter = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                formatter.Binder = new MenuCacheBinder();
                 using (Stream s = new FileStream(sFile, FileMode.Open, FileAccess.Read))
                 {
                     MenuGroupData md = formatter.Deserialize(s) as MenuGroupData;
@@ -206,7 +207,8 @@ namespace ScreenMenuNet
                 while(mdi.Name.StartsWith("<-"))
                 {
                     mdi.Name = mdi.Name.Substring(2);
-                    stackMenuDataItemEx.Pop();
+                    if (stackMenuDataItemEx.Any())
+                        stackMenuDataItemEx.Pop();
                 }
 
             }
@@ -588,7 +590,10 @@ namespace ScreenMenuNet
         {
             if (WpfBmps.ContainsKey(sBmp))
                 return WpfBmps[sBmp];
-            IntPtr bmp = GetBmp(sBmp).GetHbitmap();
+            Bitmap bitmap = GetBmp(sBmp);
+            if (null == bitmap)
+                return null;
+            IntPtr bmp = bitmap.GetHbitmap();
             try
             {
                 ImageSource source = Imaging.CreateBitmapSourceFromHBitmap(bmp, IntPtr.Zero, Int32Rect.Empty, System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
@@ -627,6 +632,34 @@ namespace ScreenMenuNet
         public void ShowTooltip(bool bVisible, string toolTip = null)
         {
             this.MenuGroup.ShowTooltip(bVisible, toolTip);
+        }
+    }
+
+    /// <summary>
+    /// Lets the cache bring back only what MenuGroupData holds: this assembly's classes, the lists,
+    /// pairs and dictionaries they sit in, and bitmaps; any other type fails the load.
+    /// </summary>
+    internal sealed class MenuCacheBinder : System.Runtime.Serialization.SerializationBinder
+    {
+        private static readonly Type[] m_generics = { typeof(List<>), typeof(Dictionary<,>), typeof(KeyValuePair<,>) };
+
+        public override Type BindToType(string assemblyName, string typeName)
+        {
+            Type type = Type.GetType(typeName + ", " + assemblyName, true);
+            if (!IsCacheType(type))
+                throw new System.Runtime.Serialization.SerializationException(type.FullName);
+            return type;
+        }
+
+        private static bool IsCacheType(Type type)
+        {
+            if (type.IsArray)
+                return IsCacheType(type.GetElementType());
+            if (type == EqualityComparer<string>.Default.GetType())
+                return true;
+            if (type.IsGenericType)
+                return m_generics.Contains(type.GetGenericTypeDefinition()) && type.GetGenericArguments().All(IsCacheType);
+            return type.Assembly == typeof(MenuCacheBinder).Assembly || type.IsPrimitive || type == typeof(string) || type == typeof(Bitmap);
         }
     }
 }
