@@ -196,6 +196,11 @@ namespace ScreenMenuNet
         public MenuGroup MenuGroup { get; }
 
         /// <summary>
+        /// The strip last shown; it is disposed when the next one is made.
+        /// </summary>
+        private ContextMenuStrip m_menuStrip;
+
+        /// <summary>
         /// 
         /// </summary>
         public MenuGroupData MenuGroupData => MenuGroup.MenuGroupData;
@@ -233,7 +238,8 @@ namespace ScreenMenuNet
         {
             try
             {
-                ContextMenuStrip menuStrip = new ContextMenuStrip();
+                m_menuStrip?.Dispose();
+                ContextMenuStrip menuStrip = m_menuStrip = new ContextMenuStrip();
                 menuStrip.Items.AddRange(CreateMenuItems(data.Items).ToArray());
                 menuStrip.Show(pickPoint);
 

@@ -65,8 +65,8 @@ namespace ScreenMenuNet
         [CommandMethod("TestBmp")]
         public void TestBmp()
         {
-            FormTest frm = new FormTest();
-            frm.ShowDialog();
+            using (FormTest frm = new FormTest())
+                frm.ShowDialog();
         }
 
         public void Initialize()

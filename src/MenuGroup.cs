@@ -70,6 +70,7 @@ namespace ScreenMenuNet
                 m_reactor.Dispose();
                 m_reactor = null;
             }
+            Application.StatusBar.Panes.Remove(StatusPane);
 
         }
         /// <summary>

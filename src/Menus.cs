@@ -325,7 +325,10 @@ namespace ScreenMenuNet
                 while (item.Name.StartsWith("<-"))
                 {
                     item.Name = item.Name.Substring(2);
-                    clStack.Pop();
+                    if (clStack.Any())
+                    {
+                        clStack.Pop();
+                    }
                 }
             }
         }

@@ -39,7 +39,7 @@ namespace EqManager
             DockEnabled = dockEnabled;
             Dock = dock;
             Size = size;
-            Visible = visible;
+            Visible = wasVisible = visible;
 
             Initialize();
         }
@@ -53,7 +53,7 @@ namespace EqManager
             Dock = DockSides.None; // Only floating users specific location.
             Location = location;
             Size = size;
-            Visible = visible;
+            Visible = wasVisible = visible;
 
             Initialize();
         }
@@ -119,10 +119,11 @@ namespace EqManager
             };
 
             // Shown before loading so the saved dock and size apply to a visible palette, then
-            // written straight back so the key always exists.
+            // written straight back so the key always exists, and set back to the caller's choice.
             Visible = true;
             _Load();
             _Save();
+            Visible = wasVisible;
             SizeChanged += delegate (object sender, PaletteSetSizeEventArgs args) {
                 _Save();
             };
