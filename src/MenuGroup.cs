@@ -118,7 +118,6 @@ namespace ScreenMenuNet
 
 
             string sFileName = Path.GetFileNameWithoutExtension(sFile);
-            string sExt = Path.GetExtension(sFile);
             string sPath = Path.GetDirectoryName(sFile);
             string binFile = Path.Combine(sPath, sFileName + ".ccc");
             string dllFile = Path.Combine(sPath, sFileName + ".dll");

@@ -128,8 +128,7 @@ namespace ScreenMenuNet
                 formatter.Binder = new MenuCacheBinder();
                 using (Stream s = new FileStream(sFile, FileMode.Open, FileAccess.Read))
                 {
-                    MenuGroupData md = formatter.Deserialize(s) as MenuGroupData;
-                    return md;
+                    return formatter.Deserialize(s) as MenuGroupData;
                 }
             }
             catch (Exception e)
@@ -614,7 +613,7 @@ namespace ScreenMenuNet
         private void LoadResourceDll()
         {
             if (IntPtr.Zero == m_hDllInstance && File.Exists(DllFile))
-                m_hDllInstance = Win32.LoadLibraryEx(DllFile, new IntPtr(0), (uint)Win32.LoadLibraryExFlags.LOAD_LIBRARY_AS_DATAFILE | (uint)Win32.LoadLibraryExFlags.LOAD_LIBRARY_AS_IMAGE_RESOURCE);
+                m_hDllInstance = Win32.LoadLibraryEx(DllFile, IntPtr.Zero, (uint)Win32.LoadLibraryExFlags.LOAD_LIBRARY_AS_DATAFILE | (uint)Win32.LoadLibraryExFlags.LOAD_LIBRARY_AS_IMAGE_RESOURCE);
         }
         public Dictionary<string, ImageSource> WpfBmps { get { return m_wpfBmps ?? (m_wpfBmps = new Dictionary<string, ImageSource>()); } }
         public Dictionary<string, Bitmap> Bmps { get { return m_bmps ?? (m_bmps = new Dictionary<string, Bitmap>()); } }

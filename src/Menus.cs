@@ -54,9 +54,8 @@ namespace ScreenMenuNet
         public bool AddMenu(string sFile)
         {
             Clear();
-            var sDll = System.IO.Path.GetFileNameWithoutExtension(sFile);
-            var sExt = System.IO.Path.GetExtension(sFile);
-            var sResourceFile = System.IO.Path.Combine(Path.GetDirectoryName(sFile), sDll + ".dll");
+            var sFileName = System.IO.Path.GetFileNameWithoutExtension(sFile);
+            var sResourceFile = System.IO.Path.Combine(Path.GetDirectoryName(sFile), sFileName + ".dll");
 
             var m = new MenuFile(this);
             m.DllFile = sResourceFile;
@@ -548,17 +547,17 @@ namespace ScreenMenuNet
                 int i = 0;
                 while ((i = IndexOfAnySkipQuot(str, splitters, p)) >= 0)
                 {
-                    var abc = TrimQuot(str.Substring(p, i - p));
-                    if (!string.IsNullOrEmpty(abc))
+                    var sSub = TrimQuot(str.Substring(p, i - p));
+                    if (!string.IsNullOrEmpty(sSub))
                     {
-                        ss.Add(abc);
+                        ss.Add(sSub);
                     }
                     p = i + 1;
                 }
-                var ddd = TrimQuot(str.Substring(p));
-                if (!string.IsNullOrEmpty(ddd))
+                var sLast = TrimQuot(str.Substring(p));
+                if (!string.IsNullOrEmpty(sLast))
                 {
-                    ss.Add(ddd);
+                    ss.Add(sLast);
                 }
                 return ss.ToArray();
             }
@@ -882,7 +881,7 @@ namespace ScreenMenuNet
         {
             if ((IntPtr.Zero == m_hDllInstance) && File.Exists(DllFile))
             {
-                m_hDllInstance = Win32.LoadLibraryEx(DllFile, IntPtr.Zero, 34);
+                m_hDllInstance = Win32.LoadLibraryEx(DllFile, IntPtr.Zero, (uint)Win32.LoadLibraryExFlags.LOAD_LIBRARY_AS_DATAFILE | (uint)Win32.LoadLibraryExFlags.LOAD_LIBRARY_AS_IMAGE_RESOURCE);
             }
         }
 
