@@ -156,9 +156,9 @@ namespace ScreenMenuNet
                         if (nIndexEqual >= 0)
                             AppendEqual(nType, sLine.Substring(0, nIndexEqual), sLine.Substring(nIndexEqual + 1));
                         else if (sLine.StartsWith("***"))
-                            nType = Append3(TrimQuot(sLine.Substring(3)));
+                            nType = GetSectionType(TrimQuot(sLine.Substring(3)));
                         else if (sLine.StartsWith("**"))
-                            Append2(nType, TrimQuot(sLine.Substring(2)));
+                            AppendEntry(nType, TrimQuot(sLine.Substring(2)));
                         else
                             Append(nType, sLine);
                             
@@ -259,7 +259,7 @@ namespace ScreenMenuNet
                 return null;
             }
         }
-        private void Append2(int nType, string sName)//**nSubMenu
+        private void AppendEntry(int nType, string sName)//**nSubMenu
         {
             try
             {
@@ -286,7 +286,7 @@ namespace ScreenMenuNet
 
             }
         }
-        private int Append3(string sName)//***nType
+        private int GetSectionType(string sName)//***nType
         {
             switch (sName)
             {

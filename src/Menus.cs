@@ -257,11 +257,11 @@ namespace ScreenMenuNet
                         }
                         else if (s.StartsWith("***"))
                         {
-                            t = Append3(TrimQuot(s.Substring(3)));
+                            t = GetSectionType(TrimQuot(s.Substring(3)));
                         }
                         else if (s.StartsWith("**"))
                         {
-                            Append2(t, TrimQuot(s.Substring(2)));
+                            AppendEntry(t, TrimQuot(s.Substring(2)));
                         }
                         else
                         {
@@ -404,7 +404,7 @@ namespace ScreenMenuNet
         /// "**Id" opens a new page, popup or switch. In RESOURCE or before any section it is
         /// ignored.
         /// </summary>
-        private void Append2(int nType, string sName)
+        private void AppendEntry(int nType, string sName)
         {
             try
             {
@@ -431,7 +431,7 @@ namespace ScreenMenuNet
         /// <summary>
         /// Section names are matched with case here, unlike the keys in AppendEqual.
         /// </summary>
-        private int Append3(string sName)
+        private int GetSectionType(string sName)
         {
             switch (sName)
             {
