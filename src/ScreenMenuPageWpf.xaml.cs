@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Media;
-using WineCommands = System.Collections.Generic.Dictionary<string, System.Tuple<string, string, string>>;
 using File = System.IO.File;
 namespace ScreenMenuNet
 {
