@@ -61,16 +61,16 @@ namespace ScreenMenuNet
 
         }
 
-        public bool ContainsItem(IMenuDataItem menuItem, bool b = false)
+        public bool ContainsItem(IMenuDataItem menuItem, bool bRecursive = false)
         {
             if (Childs.Contains(menuItem))
                 return true;
-            if (b)
+            if (bRecursive)
             {
                 foreach (var item in Childs)
                 {
                     var ex = item as MenuDataItemEx;
-                    if (ex != null && ex.ContainsItem(menuItem, b))
+                    if (ex != null && ex.ContainsItem(menuItem, bRecursive))
                         return true;
                 }
             }
